@@ -3,6 +3,7 @@ using System.Windows.Threading;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Garsania.Client.AgentService.Setup.UI.Bootstrapper;
 
+[assembly: BootstrapperApplication(typeof(Garsania.Client.AgentService.Setup.UI.BootstrapperApplication))]
 
 namespace Garsania.Client.AgentService.Setup.UI
 {

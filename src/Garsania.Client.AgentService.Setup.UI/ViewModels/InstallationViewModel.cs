@@ -158,7 +158,7 @@ namespace Garsania.Client.AgentService.Setup.UI.ViewModels
          
             Model.FinalResult = e.Status < 0 ? 0 : 1;
 
-            if (Model.DisplayMode == Display.Full)
+            if (Model.DisplayMode == Display.Full && Model.RunMode != LaunchAction.Uninstall)
             {
                 AcquireProgressPercentage   = 100;
                 AcquiringPackageName        = "Acquiring Complete!";
@@ -290,7 +290,7 @@ namespace Garsania.Client.AgentService.Setup.UI.ViewModels
                     return;
                 }
 
-                if (e.ErrorType == ErrorType.Elevation)
+                if (e.ErrorType == ErrorType.Elevate)
                 {
                     Bootstrapper.Engine
                                 .Log(LogLevel.Verbose, 
