@@ -15,7 +15,7 @@ namespace Garsania.Client.AgentService.Setup.UI.Tests
         public void ReadsPackagesAndFeaturesLeavingOutThePrerequisites()
         {
             File.WriteAllText(ManifestPath,
-@"<?xml version=""1.0"" encoding=""utf-16""?>
+@"<?xml version=""1.0"" encoding=""utf-8""?>
 <BootstrapperApplicationData xmlns=""http://schemas.microsoft.com/wix/2010/BootstrapperApplicationData"">
   <WixBundleProperties DisplayName=""Garsania Agent Service"" LogPathVariable=""WixBundleLog"" Compressed=""yes"" Id=""{00000000-0000-0000-0000-000000000001}"" UpgradeCode=""{00000000-0000-0000-0000-000000000002}"" PerMachine=""yes"" />
   <WixPackageProperties Package=""NetFx48Web"" DisplayName=""Microsoft .NET Framework 4.8"" PackageType=""Exe"" />
