@@ -296,7 +296,7 @@ namespace Garsania.Client.AgentService.Setup.UI
                     }
                     else if (state == FeatureState.Local)
                     {
-                        feature.RequestedState = FeatureState.Absent;
+                        feature.RequestedState = Model.RunMode == LaunchAction.Uninstall ? FeatureState.Absent : FeatureState.Local;
                     }
                 }
             }

@@ -156,7 +156,7 @@ namespace Garsania.Client.AgentService.Setup.UI.ViewModels
         {
             this.Bootstrapper.ApplyComplete -= BootstrapperOnApplyComplete;
          
-            Model.FinalResult = e.Status < 0 ? 0 : 1;
+            Model.FinalResult = e.Status < 0 ? 1 : 0;
 
             if (Model.DisplayMode == Display.Full && Model.RunMode != LaunchAction.Uninstall)
             {
@@ -174,7 +174,7 @@ namespace Garsania.Client.AgentService.Setup.UI.ViewModels
 
                 switch (Model.FinalResult)
                 {
-                    case 0:
+                    case 1:
                         if (_elevationLaunchFailed || this.errorStatusCodes.Keys.Contains(e.Status))
                         {
                             FailAllPackagesWithStatus(e.Status);
@@ -213,7 +213,7 @@ namespace Garsania.Client.AgentService.Setup.UI.ViewModels
                         }
                         break;
 
-                    case 1:
+                    case 0:
                         if (_installationRetries == 1)
                         {
                             _installationRetries = 0;
