@@ -16,9 +16,9 @@ namespace Garsania.Client.AgentService.Setup.UI.ViewModels
     public class InstallationViewModel : ViewModelBase
     {
         private int _acquireProgress;
-        private string _acquiringProgressName;
+        private string _acquiringPackageName;
         private int _applyProgress;
-        private string _applyProgressName;
+        private string _applyingPackageName;
         private int _installationRetries;
         private bool _elevationLaunchFailed;
 
@@ -38,10 +38,10 @@ namespace Garsania.Client.AgentService.Setup.UI.ViewModels
 
         public string AcquiringPackageName
         {
-            get { return _acquiringProgressName; }
+            get { return _acquiringPackageName; }
             set
             {
-                _acquiringProgressName = value;
+                _acquiringPackageName = value;
                 OnPropertyChanged("AcquiringPackageName");
             }
         }
@@ -59,10 +59,10 @@ namespace Garsania.Client.AgentService.Setup.UI.ViewModels
 
         public string ApplyingPackageName
         {
-            get { return _applyProgressName; }
+            get { return _applyingPackageName; }
             set
             {
-                _applyProgressName = value;
+                _applyingPackageName = value;
                 OnPropertyChanged("ApplyingPackageName");
             }
         }
