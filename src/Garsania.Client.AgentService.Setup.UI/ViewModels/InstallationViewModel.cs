@@ -82,7 +82,7 @@ namespace Garsania.Client.AgentService.Setup.UI.ViewModels
             Bootstrapper.ApplyBegin               += BootstrapperOnApplyBegin;
             Bootstrapper.ApplyComplete            += BootstrapperOnApplyComplete;
             Bootstrapper.ResolveSource            += EventProviderOnResolveSource;
-            Bootstrapper.CacheAcquireBegin        += EventProviderOnCacheAquireBegin;
+            Bootstrapper.CacheAcquireBegin        += EventProviderOnCacheAcquireBegin;
             Bootstrapper.CacheAcquireProgress     += EventProviderOnCacheAcquireProgress;
             Bootstrapper.CacheAcquireComplete     += EventProviderOnCacheAcquireComplete;
             Bootstrapper.ExecutePackageBegin      += EventProviderOnExecutePackageBegin;
@@ -94,7 +94,7 @@ namespace Garsania.Client.AgentService.Setup.UI.ViewModels
             Bootstrapper.Engine.Apply(this.Model.DisplayMode != Display.None ? this.MainWindowViewModel.CurrentWindowHandle : IntPtr.Zero);
         }
 
-        private void EventProviderOnCacheAquireBegin(object sender, CacheAcquireBeginEventArgs e)
+        private void EventProviderOnCacheAcquireBegin(object sender, CacheAcquireBeginEventArgs e)
         {
             lock (this)
             {
