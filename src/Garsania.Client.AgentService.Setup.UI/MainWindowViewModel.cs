@@ -238,27 +238,20 @@ namespace Garsania.Client.AgentService.Setup.UI
 
         private void HandleExistingPackageDetected(object sender, DetectRelatedMsiPackageEventArgs e)
         {
-            var productCode = e.ProductCode;
-            var relatedOperation = e.Operation;
-            var packageId = e.PackageId;
-            var version = e.Version;
-            var package = GetPackage(packageId);
+            var package = GetPackage(e.PackageId);
             if (package == null)
             {
                 return;
             }
-            package.RelatedOperation = relatedOperation;
-            package.Version = version;
+            package.RelatedOperation = e.Operation;
+            package.Version = e.Version;
         }
 
         private void HandleExistingBundleDetected(object sender, DetectRelatedBundleEventArgs e)
         {
-            var version = e.Version;
-            var productCode = e.ProductCode;
-            var relatedOperation = e.Operation;
-            Model.BundleVersion = version;
-            Model.BundleProductCode = productCode;
-            Model.BundleRelatedOperation = relatedOperation;
+            Model.BundleVersion = e.Version;
+            Model.BundleProductCode = e.ProductCode;
+            Model.BundleRelatedOperation = e.Operation;
         }
 
 
