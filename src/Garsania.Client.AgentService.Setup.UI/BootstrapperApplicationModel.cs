@@ -15,13 +15,13 @@ namespace Garsania.Client.AgentService.Setup.UI
         public BootstrapperApplicationModel(BootstrapperApplication bootstrapper)
         {
             this.Bootstrapper = bootstrapper;
-            BundlePackages = new List<Garsania.Client.AgentService.Setup.UI.Bootstrapper.BundlePackage>();
+            BundlePackages = new List<BundlePackage>();
             Initialize();
         }
 
         public BootstrapperApplication Bootstrapper { get; }
 
-        public List<Garsania.Client.AgentService.Setup.UI.Bootstrapper.BundlePackage> BundlePackages { get; set; }
+        public List<BundlePackage> BundlePackages { get; set; }
         public Display DisplayMode => this.Bootstrapper.Command.Display;
         public LaunchAction RunMode => this.Bootstrapper.Command.Action;
         public IEnumerable<string> CommandLine => this.Bootstrapper.Command.GetCommandLineArgs().ToList();

@@ -43,10 +43,10 @@ namespace Garsania.Client.AgentService.Setup.UI
             {
                 _currentView = value;
                 OnPropertyChanged(nameof(CurrentView));
-                if (CurrentView is Views.Installation
-                    || CurrentView is Views.InstallationComplete
+                if (CurrentView is Installation
+                    || CurrentView is InstallationComplete
                     || CurrentView is UnsuccessfulInstallation
-                    || CurrentView is Views.InstallationIncomplete)
+                    || CurrentView is InstallationIncomplete)
                 {
                     HideCancelButton();
                 }
@@ -143,13 +143,13 @@ namespace Garsania.Client.AgentService.Setup.UI
         public void SetInstallationCompleteView()
         {
             CurrentLeftProgressView = LeftProgressViewModel.GetSummaryProgress();
-            CurrentView = new Views.InstallationComplete(InstallationCompleteViewModel);
+            CurrentView = new InstallationComplete(InstallationCompleteViewModel);
         }
 
         public void SetRequirementsView()
         {
             CurrentLeftProgressView = LeftProgressViewModel.GetRequirementProgress();
-            CurrentView = new Views.Requirements(RequirementsViewModel);
+            CurrentView = new Requirements(RequirementsViewModel);
         }
 
         public void SetWelcomeView()
@@ -161,7 +161,7 @@ namespace Garsania.Client.AgentService.Setup.UI
         public void SetInstallationView()
         {
             CurrentLeftProgressView = LeftProgressViewModel.GetInstallationProgress();
-            CurrentView = new Views.Installation(InstallationViewModel);
+            CurrentView = new Installation(InstallationViewModel);
         }
 
         public void SetSuccessfulInstallationView()
