@@ -29,13 +29,13 @@ namespace Garsania.Client.AgentService.Setup.UI
 
         private void Initialize()
         {
-            var rootDescendents = ApplicationData;
-            var displayName = rootDescendents.Element(ManifestNamespace + "WixBundleProperties").Attribute("DisplayName").Value;
-            var mbaPrereqs = rootDescendents.Descendants(ManifestNamespace + "WixMbaPrereqInformation").Select(x => new MBAPrereqPackage(x)).ToList();
-            var packages = rootDescendents.Descendants(ManifestNamespace + "WixPackageProperties").Select(x => new BundlePackage(x)).Where(pkg => mbaPrereqs.All(preReq => preReq.PackageId != pkg.Id));//Where not the ones that are referenced because those are vanished from the list
+            var applicationData = ApplicationData;
+            var displayName = applicationData.Element(ManifestNamespace + "WixBundleProperties").Attribute("DisplayName").Value;
+            var mbaPrereqs = applicationData.Descendants(ManifestNamespace + "WixMbaPrereqInformation").Select(x => new MBAPrereqPackage(x)).ToList();
+            var packages = applicationData.Descendants(ManifestNamespace + "WixPackageProperties").Select(x => new BundlePackage(x)).Where(pkg => mbaPrereqs.All(preReq => preReq.PackageId != pkg.Id));//Where not the ones that are referenced because those are vanished from the list
             BundlePackages.AddRange(packages);
 
-            var features = rootDescendents.Descendants(ManifestNamespace + "WixPackageFeatureInfo");
+            var features = applicationData.Descendants(ManifestNamespace + "WixPackageFeatureInfo");
             foreach (var feature in features)
             {
                 var pacFeature = new PackageFeature(feature);
