@@ -45,7 +45,7 @@ namespace Garsania.Client.AgentService.Setup.UI
             }
         }
        
-        #region Embedded Resources
+        #region Bootstrapper Application Data
         static readonly XNamespace ManifestNamespace = "http://schemas.microsoft.com/wix/2010/BootstrapperApplicationData";
 
         private XElement ApplicationData
